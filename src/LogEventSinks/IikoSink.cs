@@ -20,25 +20,25 @@ namespace Plugin.LogEventSinks
         /// </summary>
         public void Emit(LogEvent logEvent)
         {
-            var result = logEvent.RenderMessage(_formatProvider);
+            var message = logEvent.RenderMessage(_formatProvider);
 
             // The exception is passed to the host only for Error events. At other levels it is
             // dropped.
             if (logEvent.Level == LogEventLevel.Error && logEvent.Exception != null)
             {
-                PluginContext.Log.Error(result, logEvent.Exception);
+                PluginContext.Log.Error(message, logEvent.Exception);
             }
             else if (logEvent.Level == LogEventLevel.Error)
             {
-                PluginContext.Log.Error(result);
+                PluginContext.Log.Error(message);
             }
             else if (logEvent.Level == LogEventLevel.Information)
             {
-                PluginContext.Log.Info(result);
+                PluginContext.Log.Info(message);
             }
             else
             {
-                PluginContext.Log.Warn(result);
+                PluginContext.Log.Warn(message);
             }
         }
     }
